@@ -34,12 +34,12 @@ public class Common : MonoBehaviour {
 	}
 
     //di chuyển torng khoảng thời gian nhất định
-    public void moveTolocal(GameObject Obj, Vector3 _endLocalposition, float _time, System.Collections.IEnumerator nextstep)
+    public void moveTolocal(GameObject Obj, Vector3 _endLocalposition, float _time, System.Collections.IEnumerator nextstep = null)
     {
         StopCoroutine("IEmoveTolocal");
         StartCoroutine(IEmoveTolocal(Obj, _endLocalposition, _time, nextstep));
     }
-    public void moveTolocal(BirdFlying Obj, Vector3 _endLocalposition, float _time, System.Collections.IEnumerator nextstep)
+    public void moveTolocal(BirdFlying Obj, Vector3 _endLocalposition, float _time, System.Collections.IEnumerator nextstep = null)
     {
         StopCoroutine("IEmoveTolocal1");
         StartCoroutine(IEmoveTolocal1(Obj, _endLocalposition, _time, nextstep));

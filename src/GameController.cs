@@ -1394,7 +1394,7 @@ public class GameController : MonoBehaviour
 				int x = (int)GribManager.manager.Cells [i].CellPosition.x;
 				int y = (int)GribManager.manager.Cells [i].CellPosition.y;
 				if (GribManager.manager.Jewels [x, y] != null && !GribManager.manager.Jewels [x, y].isDestroy
-				    && GribManager.manager.Jewels [x, y].JewelPower != Valuables.JewelPower.NONE) {
+				    && GribManager.manager.Jewels [x, y].JewelPower != Valuables.JewelPower.NOMAL) {
 					if (DestroyPower (GribManager.manager.Jewels [x, y])) {
 						returnvalue = true;
 					}

@@ -520,7 +520,7 @@ public class GribManager : MonoBehaviour
             {
                 if (BirdList[x - 1 + y * 8] != null && !BirdList[x - 1 + y * 8].isDestroy)
                 {
-                    BirdList[x - 1 + y * 8].BirdUp();
+                    BirdList[x - 1 + y * 8].BirdUp(true);
                 }
                 CheckVirusPos(x - 1, y);
             }
@@ -528,7 +528,7 @@ public class GribManager : MonoBehaviour
             {
                 if (BirdList[x + 1 + y * 8] != null && !BirdList[x + 1 + y * 8].isDestroy)
                 {
-                    BirdList[x + 1 + y * 8].BirdUp();
+                    BirdList[x + 1 + y * 8].BirdUp(true);
                 }
                 CheckVirusPos(x + 1, y);
             }
@@ -536,7 +536,7 @@ public class GribManager : MonoBehaviour
             {
                 if (BirdList[x + (y - 1) * 8] != null && !BirdList[x + (y - 1) * 8].isDestroy)
                 {
-                    BirdList[x + (y - 1) * 8].BirdUp();
+                    BirdList[x + (y - 1) * 8].BirdUp(true);
                 }
                 CheckVirusPos(x, y - 1);
             }
@@ -544,7 +544,7 @@ public class GribManager : MonoBehaviour
             {
                 if (BirdList[x + (y + 1) * 8] != null && !BirdList[x + (y + 1) * 8].isDestroy)
                 {
-                    BirdList[x + (y + 1) * 8].BirdUp();
+                    BirdList[x + (y + 1) * 8].BirdUp(true);
                 }
                 CheckVirusPos(x, y + 1);
             }

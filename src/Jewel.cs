@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Valuables;
+using static Valuables;
 
 
 
@@ -29,7 +29,7 @@ public class Jewel : MonoBehaviour
     private int stepCheck;
     private int startStep;
     #region 핵심엔진 코드
-    public void JewelDestroy(int score,bool isusingitem,bool removeEnergy = false)
+    public void JewelDestroy(int score,bool isusingitem = false,bool removeEnergy = false)
     {
         if (remove())
         {
@@ -38,7 +38,7 @@ public class Jewel : MonoBehaviour
         }
     }
 
-    public void JewelDestroy(Vector2 jewelPosition, int score, bool isusingitem)
+    public void JewelDestroy(Vector2 jewelPosition, int score, bool isusingitem = false)
     {
         if (remove())
         {
@@ -414,7 +414,7 @@ public class Jewel : MonoBehaviour
     {
         SoundController.Sound.BirdSing();
 
-        EffectManager.manager.BirdFlying(this);
+        EffectManager.manager.BirdFlying(this, false);
 
         int score = 1000;
         score += 25 * GameController.action.Target;

@@ -72,7 +72,7 @@ public class Supporter : MonoBehaviour {
     IEnumerator AutoPlay(){
         while(true){
             if(GameController.action.gameState == Valuables.GameState.PLAYING
-                && GameController.action.Doing == Valuables.Level.NONE){
+                && GameController.action.Doing == Valuables.Do.CLICK){
                 GetSupport(false);
                 GameController.action.RuleChecker(jewelAvaiable[0], jewelAvaiable[1]);
             }
@@ -180,12 +180,12 @@ public class Supporter : MonoBehaviour {
 
     /// <summary>
     /// Accepts a jewel only if it exists, is not being destroyed and its cell (index x + y*8) has
-    /// CellEffectType NONE; both jewels of a hint must pass this check.
+    /// CellEffectType 0 (no ice); both jewels of a hint must pass this check.
     /// </summary>
     Jewel jewelPosCheck(int x, int y){
         if(GribManager.manager.Jewels[x,y] != null
             && !GribManager.manager.Jewels[x,y].isDestroy
-            && GribManager.manager.Cells[x + y*8].CellEffectType == Valuables.OBType.NONE){
+            && GribManager.manager.Cells[x + y*8].CellEffectType == 0){
             return GribManager.manager.Jewels[x,y];
         }
         return null;

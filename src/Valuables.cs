@@ -10,6 +10,11 @@ public class Valuables : MonoBehaviour {
 	public enum Do{
 		CLICK,JEWELPROCESS,CHECKNOMORE
 	}
+    //sound effects beyond SoundController's numbered clips
+    public enum SE
+    {
+        HeartPop = 21
+    }
     //state of game
     public enum GameState
     {
