@@ -112,6 +112,7 @@ namespace UnityEngine
         [NonSerialized] internal ClipPlayer player = new ClipPlayer();
 
         public bool isPlaying => player.clip != null;
+        public bool IsPlaying(string name) => player.clip != null && player.clip.name == name;
         public void AddClip(AnimationClip c, string newName)
         {
             c.name = newName;

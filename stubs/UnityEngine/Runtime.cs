@@ -203,6 +203,11 @@ namespace UnityEngine
 
         public static void LoadScene(string name)
         {
+            if (!builders.ContainsKey(name))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded: no builder is registered");
+                return;
+            }
             foreach (GameObject go in objects.ToArray())
             {
                 if (go.transform.parent == null && !kept.Contains(go) && !go.destroyed) DestroyNow(go);
@@ -527,7 +532,8 @@ namespace UnityEngine
             }
         }
 
-        static bool Serialized(FieldInfo f) => !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+        static bool Serialized(FieldInfo f) => !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)))
+            && !(f.FieldType.IsArray && f.FieldType.GetArrayRank() > 1);
         #endregion
 
         #region objects

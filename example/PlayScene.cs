@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class PlayScene
+{
+	public static void Register() { }
+}
