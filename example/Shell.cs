@@ -52,7 +52,7 @@ public class Shell
 				Show();
 				break;
 			default:
-				if (!PlayCommands.Execute(words[0], n, output))
+				if (!PlayCommands.Execute(words, n, output))
 				{
 					output.WriteLine("unknown command: " + words[0]);
 				}
