@@ -123,7 +123,7 @@ public static class PlayCommands
 		{
 			if (effects.Hearts[i].activeSelf && !game.LifeFakeObj[i].activeSelf) hearts++;
 		}
-		output.WriteLine($"  state {game.gameState}, score {game.Score}, birds {game.Target}/{Valuables.GAMETARGET}, hearts {hearts}, moves {game.StepCount}");
+		output.WriteLine($"  state {game.gameState} {game.Doing}, score {game.Score}, birds {game.Target}/{Valuables.GAMETARGET}, hearts {hearts}, moves {game.StepCount}");
 		string items = "  items";
 		for (int i = 1; i < 5; i++)
 		{

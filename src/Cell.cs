@@ -135,20 +135,20 @@ public class Cell : MonoBehaviour {
     }
     public void SetDropTrend()
     {
-        // The grid is row-major with index x + y*mapSizeX. With mapSizeX 8, cell (3,2) checks 27
-        // below, then 26 below-left, then 28 below-right, giving 1, 0 or 2. The result is -1 if
+        // Cells is eight wide, index x + y*8, whatever mapSizeX is. Cell (3,2) checks 27
+        // above, then 26 above-left, then 28 above-right, giving 1, 0 or 2. The result is -1 if
         // none is active or the type isn't 1.
         if (CellType == 1)
         {
-            if (CellPosition.y + 1 < GribManager.manager.mapSizeY && GribManager.manager.Cells[(int)(CellPosition.x + (CellPosition.y + 1) * GribManager.manager.mapSizeX)].isActiveAndEnabled)
+            if (CellPosition.y + 1 < GribManager.manager.mapSizeY && GribManager.manager.Cells[(int)(CellPosition.x + (CellPosition.y + 1) * 8)].isActiveAndEnabled)
             {
                 dropTrend = 1;
                 return;
-            }else if(CellPosition.x -1 >= 0 && CellPosition.y +1 < GribManager.manager.mapSizeY && GribManager.manager.Cells[(int)((CellPosition.x-1) + (CellPosition.y + 1) * GribManager.manager.mapSizeX)].isActiveAndEnabled)
+            }else if(CellPosition.x -1 >= 0 && CellPosition.y +1 < GribManager.manager.mapSizeY && GribManager.manager.Cells[(int)((CellPosition.x-1) + (CellPosition.y + 1) * 8)].isActiveAndEnabled)
             {
                 dropTrend = 0;
                 return;
-            }else if(CellPosition.x +1 < GribManager.manager.mapSizeX && CellPosition.y + 1 < GribManager.manager.mapSizeY && GribManager.manager.Cells[(int)((CellPosition.x + 1) + (CellPosition.y + 1) * GribManager.manager.mapSizeX)].isActiveAndEnabled)
+            }else if(CellPosition.x +1 < GribManager.manager.mapSizeX && CellPosition.y + 1 < GribManager.manager.mapSizeY && GribManager.manager.Cells[(int)((CellPosition.x + 1) + (CellPosition.y + 1) * 8)].isActiveAndEnabled)
             {
                 dropTrend = 2;
                 return;

@@ -23,6 +23,7 @@ public class Game
 		MenuScenes.Register();
 		PlayScene.Register();
 		Shell = new Shell(Output);
+		Console.SetOut(Output);
 	}
 
 	public Game Start(string scene = "LoadingScene")

@@ -55,7 +55,6 @@ public class StartTests
 	public void ATapOnLevelOneMarksItOpensItsPopupAndPlayOpensPreloadThenPlayScene()
 	{
 		Game game = new Game().ToMap();
-		Engine.Register("PlayScene", () => { });
 		string popup = game.Run("click Level 1", "show");
 		Assert.Contains("PopUpLevel: \"1\"", popup);
 		Assert.Contains("PopUpScore: \"0\"", popup);
