@@ -38,7 +38,7 @@ public static class Play
 	}
 
 	/// <summary>Waits until the board is still and takes clicks again.</summary>
-	public static void Settle() => Until(() => Controller.Doing == Valuables.Do.CLICK && Grib.Jewels.Cast<Jewel>().All(j => j == null || !j.isMove && !j.isDestroy) && Full());
+	public static void Settle() => Until(() => Controller.Doing == Valuables.Do.CLICK && Controller.gameState == Valuables.GameState.PLAYING && Grib.Jewels.Cast<Jewel>().All(j => j == null || !j.isMove && !j.isDestroy) && Full());
 
 	static bool Full()
 	{
