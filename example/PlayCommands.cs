@@ -23,13 +23,7 @@ public static class PlayCommands
 		switch (words[0])
 		{
 			case "swap":
-				Engine.PointerMove(CellScreen((int)n[0], (int)n[1]).x, CellScreen((int)n[0], (int)n[1]).y);
-				Engine.PointerDown();
-				Engine.Frame();
-				Engine.PointerMove(CellScreen((int)n[2], (int)n[3]).x, CellScreen((int)n[2], (int)n[3]).y);
-				Engine.Frame();
-				Engine.PointerUp();
-				Engine.Frame();
+				Shell.Drag(CellScreen((int)n[0], (int)n[1]), CellScreen((int)n[2], (int)n[3]), 1);
 				return true;
 			case "item":
 				Item(words[1], (int)n[1], (int)n[2], output);
@@ -48,20 +42,9 @@ public static class PlayCommands
 			output.WriteLine("no " + name + " to take");
 			return;
 		}
-		Vector3 slot = Camera.main.WorldToScreenPoint(GameController.action.ItemColliders[index].transform.position);
-		Engine.PointerMove(slot.x, slot.y);
-		Engine.PointerDown();
-		Engine.Frame();
 		Vector3 offset = index == 1 ? new Vector3(-0.56f, 0.279f) : new Vector3(0, 0.32f);
-		Vector3 target = Camera.main.WorldToScreenPoint(CellWorld(x, y) - offset);
-		for (int i = 1; i <= 3; i++)
-		{
-			Vector3 p = Vector3.Lerp(slot, target, i / 3f);
-			Engine.PointerMove(p.x, p.y);
-			Engine.Frame();
-		}
-		Engine.PointerUp();
-		Engine.Frame();
+		Vector3 slot = Camera.main.WorldToScreenPoint(GameController.action.ItemColliders[index].transform.position);
+		Shell.Drag(slot, Camera.main.WorldToScreenPoint(CellWorld(x, y) - offset), 3);
 	}
 
 	static Vector3 CellWorld(int x, int y) => GribManager.manager.Parent[0].position + new Vector3(x * 0.59f, y * 0.59f);

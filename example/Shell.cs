@@ -103,15 +103,15 @@ public class Shell
 		Engine.Frame();
 	}
 
-	/// <summary>Presses at from, moves to to over ten frames, and releases there.</summary>
-	public static void Drag(Vector3 from, Vector3 to)
+	/// <summary>Presses at from, moves to to over that many frames, and releases there.</summary>
+	public static void Drag(Vector3 from, Vector3 to, int frames = 10)
 	{
 		Engine.PointerMove(from.x, from.y);
 		Engine.PointerDown();
 		Engine.Frame();
-		for (int i = 1; i <= 10; i++)
+		for (int i = 1; i <= frames; i++)
 		{
-			Vector3 p = Vector3.Lerp(from, to, i / 10f);
+			Vector3 p = Vector3.Lerp(from, to, (float)i / frames);
 			Engine.PointerMove(p.x, p.y);
 			Engine.Frame();
 		}

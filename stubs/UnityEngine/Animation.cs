@@ -111,7 +111,6 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
         [NonSerialized] internal ClipPlayer player = new ClipPlayer();
 
-        public bool isPlaying => player.clip != null;
         public bool IsPlaying(string name) => player.clip != null && player.clip.name == name;
         public void AddClip(AnimationClip c, string newName)
         {
@@ -153,13 +152,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The state now playing, or the last one started.</summary>
-        public string currentState { get; private set; }
-
         public void Play(string stateName)
         {
             if (controller == null || !controller.states.TryGetValue(stateName, out AnimationClip c)) return;
-            currentState = stateName;
             player.Start(c);
         }
 

@@ -49,18 +49,8 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute, loop;
         public bool isPlaying { get; private set; }
-        /// <summary>The last clip heard, by Play or PlayOneShot, unless muted.</summary>
-        public AudioClip lastHeard { get; private set; }
-        public void Play()
-        {
-            isPlaying = clip != null;
-            if (!mute) lastHeard = clip;
-        }
-        public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip one)
-        {
-            if (!mute) lastHeard = one;
-        }
+        public void Play() { isPlaying = clip != null; }
+        public void PlayOneShot(AudioClip one) { }
     }
 
     /// <summary>An orthographic camera: the screen's height spans twice orthographicSize.</summary>

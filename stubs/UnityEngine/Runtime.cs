@@ -46,7 +46,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -87,7 +87,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("warning: " + message);
         public static void LogError(object message)
         {
@@ -137,7 +136,6 @@ namespace UnityEngine
         }
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
         public static void SetString(string key, string value)
         {
@@ -223,7 +221,7 @@ namespace UnityEngine
         }
 
         /// <summary>Builds objects without messages; they wake when the build ends.</summary>
-        public static void Build(Action build)
+        static void Build(Action build)
         {
             bool was = building;
             building = true;
