@@ -39,7 +39,7 @@ public class Shell
 				UnityEngine.Random.InitState((int)n[0]);
 				break;
 			case "key":
-				Engine.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+				Engine.KeyDown(Enum.TryParse(rest, out KeyCode key) ? key : KeyCode.None);
 				Engine.Frame();
 				break;
 			case "click":
