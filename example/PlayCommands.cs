@@ -51,7 +51,12 @@ public static class PlayCommands
 
 	static Vector3 CellScreen(int x, int y) => Camera.main.WorldToScreenPoint(CellWorld(x, y));
 
-	static string At(Transform t) => "(" + Mathf.RoundToInt(t.localPosition.x / 0.59f) + "," + Mathf.RoundToInt(t.localPosition.y / 0.59f) + ")";
+	/// <summary>The cell under the object, from its world position on the board.</summary>
+	static string At(Transform t)
+	{
+		Vector3 p = t.position - GribManager.manager.Parent[0].position;
+		return "(" + Mathf.RoundToInt(p.x / 0.59f) + "," + Mathf.RoundToInt(p.y / 0.59f) + ")";
+	}
 
 	public static string Token(Jewel j)
 	{
@@ -90,6 +95,10 @@ public static class PlayCommands
 		if (Supporter.sp.ObjRender[0].activeSelf)
 		{
 			output.WriteLine("  hint " + At(Supporter.sp.ObjRender[0].transform) + " " + At(Supporter.sp.ObjRender[1].transform));
+		}
+		if (game.UIItem[4].activeSelf)
+		{
+			output.WriteLine("  picked " + At(game.UIItem[4].transform));
 		}
 		if (Help.help != null && Help.help.Panel.gameObject.activeSelf)
 		{
