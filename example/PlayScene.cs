@@ -20,13 +20,7 @@ public static class PlayScene
 	static Transform templates;
 
 	/// <summary>An effect template, kept out of the scene as a prefab is.</summary>
-	static GameObject Template(string name)
-	{
-		GameObject go = Obj(name, templates);
-		return go;
-	}
-
-	static RuntimeAnimatorController Empty() => Controller();
+	static GameObject Template(string name) => Obj(name, templates);
 
 	/// <summary>A pooled effect: a JewelCrash whose default clip ends in Disable(box).</summary>
 	static JewelCrash Crash(string name, Transform parent, int box, params string[] states)
@@ -115,12 +109,12 @@ public static class PlayScene
 		res.runtimeAnimatorController = new RuntimeAnimatorController[9];
 		for (int i = 0; i < 9; i++)
 		{
-			res.runtimeAnimatorController[i] = Empty();
+			res.runtimeAnimatorController[i] = Controller();
 		}
 		res.CryruntimeAnimatorController = new RuntimeAnimatorController[6];
 		for (int i = 0; i < 6; i++)
 		{
-			res.CryruntimeAnimatorController[i] = Empty();
+			res.CryruntimeAnimatorController[i] = Controller();
 		}
 		res.BorderPrefabs = new GameObject[12];
 		for (int i = 0; i < 12; i++)
@@ -349,18 +343,17 @@ public static class PlayScene
 		}
 	}
 
-	static GameObject Popup(string name, GPButtonController buttons, params (string name, UnityEngine.Events.UnityAction click)[] actions)
+	/// <summary>A popup's box under its panel: an image with the ShowPopup and HidePopup states, and its buttons.</summary>
+	static GameObject Box(GameObject panel, params (string name, UnityEngine.Events.UnityAction click)[] actions)
 	{
-		GameObject panel = Obj(name);
-		GameObject box = Obj(name + "Box", panel.transform);
-		Image(box, name.ToLower());
+		GameObject box = Obj(panel.name + "Box", panel.transform);
+		Image(box, panel.name.ToLower());
 		Animator(box, Controller(Clip("ShowPopup", 0.5f), Clip("HidePopup", 0.5f)));
 		foreach (var action in actions)
 		{
 			Button(action.name, box.transform, action.click);
 		}
-		panel.SetActive(false);
-		return panel;
+		return box;
 	}
 
 	static void Panels()
@@ -369,8 +362,12 @@ public static class PlayScene
 		GameObject pause = Button("Pause", null, buttons.Pause);
 		buttons.pausebt = pause.GetComponent<Button>();
 		buttons.pausebt.enabled = false;
-		buttons.PauseUI = Popup("PauseUI", buttons, ("Resume", buttons.Resume), ("Restart", buttons.Restart), ("Home", buttons.Home));
-		buttons.GameOverUI = Popup("GameOverUI", buttons, ("Restart", buttons.Restart), ("Home", buttons.Home));
+		buttons.PauseUI = Obj("PauseUI");
+		Box(buttons.PauseUI, ("Resume", buttons.Resume), ("Restart", buttons.Restart), ("Home", buttons.Home));
+		buttons.PauseUI.SetActive(false);
+		buttons.GameOverUI = Obj("GameOverUI");
+		Box(buttons.GameOverUI, ("Restart", buttons.Restart), ("Home", buttons.Home));
+		buttons.GameOverUI.SetActive(false);
 		buttons.WinTitle = Obj("WinTitle");
 		Text(buttons.WinTitle, "Bonus time!");
 		buttons.WinTitle.SetActive(false);
@@ -378,8 +375,7 @@ public static class PlayScene
 		buttons.WinUI = Obj("WinUI");
 		GameObject stars = Obj("WinStars", buttons.WinUI.transform);
 		stars.SetActive(false);
-		GameObject box = Popup("WinPopup", buttons, ("Restart", buttons.Restart), ("Home", buttons.Home), ("NextLevel", buttons.NextLevel)).transform.GetChild(0).gameObject;
-		box.transform.SetParent(buttons.WinUI.transform, false);
+		GameObject box = Box(buttons.WinUI, ("Restart", buttons.Restart), ("Home", buttons.Home), ("NextLevel", buttons.NextLevel));
 		WinUI win = buttons.WinUI.AddComponent<WinUI>();
 		win.Star = new GameObject[3];
 		for (int i = 0; i < 3; i++)
