@@ -2,9 +2,9 @@
  * The play scene's commands and view: swap drags a jewel onto its neighbour as a finger does,
  * item takes an item from its slot and drops it on a cell, and the board is printed top row
  * first. A cell shows "--" where there is none and "__" where it has no jewel; a jewel shows its
- * colour (Y yellow, W white, G green, B blue, P purple, R red, M magic, VV the virus), then *
- * boom, + lightning or f freeze bomb, or b and its count for a bird, e and its count for an egg;
- * each # before it is a layer of ice.
+ * colour (Y yellow, W white, G green, B blue, P purple, R red, M magic, VV and its life the
+ * virus), then * boom, + lightning or f freeze bomb, or b and its count for a bird, e and its
+ * count for an egg; each # before it is a layer of ice.
  */
 using System;
 using System.IO;
@@ -60,7 +60,7 @@ public static class PlayCommands
 
 	public static string Token(Jewel j)
 	{
-		if (j.JewelType == 9) return "VV";
+		if (j.JewelType == 9) return "VV" + Mathf.RoundToInt(j.Render.transform.GetChild(1).localScale.x * 3);
 		string t = j.JewelType >= 6 || j.JewelPower == Valuables.JewelPower.MAGIC ? "M" : "YWGBPR"[j.JewelType].ToString();
 		switch (j.JewelPower)
 		{
