@@ -45,6 +45,7 @@ public static class Build
 	public static AnimationClip Clip(string name, float length, params (float time, string method, int arg)[] events)
 	{
 		AnimationClip clip = new AnimationClip { name = name, legacy = true };
+		// A curve on no property the stand-in applies: it only gives the clip its length.
 		clip.SetCurve(string.Empty, typeof(Transform), "length", AnimationCurve.Linear(0, 0, length, 0));
 		foreach (var e in events)
 		{
