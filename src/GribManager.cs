@@ -167,6 +167,7 @@ public class GribManager : MonoBehaviour
 
     private IEnumerator ReCreate()
     {
+        if (recreateting) yield break;
         if (!recreateting)
         {
             recreateting = true;

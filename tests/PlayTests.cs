@@ -119,6 +119,9 @@ public class PlayTests
 		Controller.Doing = Valuables.Do.JEWELPROCESS;
 		Controller.EnableClick(null);
 		Assert.Equal(Valuables.GameState.PREPARE, Controller.gameState);
+		// a jewel still falling lands during the deal and finds no move either: the deal under way goes on alone
+		Controller.Doing = Valuables.Do.JEWELPROCESS;
+		Controller.EnableClick(null);
 		game.Run("wait 3");
 		Assert.True(Grib.boxSpriteRenderer.gameObject.activeSelf);
 		Until(() => Controller.gameState == Valuables.GameState.PLAYING, 20);
