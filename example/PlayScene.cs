@@ -362,6 +362,7 @@ public static class PlayScene
 		GameObject pause = Button("Pause", null, buttons.Pause);
 		buttons.pausebt = pause.GetComponent<Button>();
 		buttons.pausebt.enabled = false;
+		Button("WriteMap", null, buttons.WriteMaptoFile);
 		buttons.PauseUI = Obj("PauseUI");
 		Box(buttons.PauseUI, ("Resume", buttons.Resume), ("Restart", buttons.Restart), ("Home", buttons.Home));
 		buttons.PauseUI.SetActive(false);

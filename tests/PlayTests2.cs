@@ -237,24 +237,21 @@ public class PlayTests2
 	}
 
 	[Fact]
-	public void WriteMaptoFileWritesTheJewelTypesInSnakeOrder()
+	public void TheWriteMapButtonWritesTheBoardInTheFormOfStaticMap()
 	{
-		Level(5);
-		Settle();
-		new Layout().Lay();
+		Game game = Level(1);
 		string folder = Directory.CreateTempSubdirectory().FullName;
 		string cwd = Directory.GetCurrentDirectory();
 		Directory.SetCurrentDirectory(folder);
 		try
 		{
-			GPButtonController.buttoncontroller.WriteMaptoFile();
+			game.Run("click WriteMap");
 		}
 		finally
 		{
 			Directory.SetCurrentDirectory(cwd);
 		}
 		string written = File.ReadAllText(Directory.GetFiles(folder).Single());
-		string expected = string.Concat(Enumerable.Range(0, 7).SelectMany(y => (y % 2 == 0 ? Enumerable.Range(0, 7) : Enumerable.Range(0, 7).Reverse()).Select(x => (x + y) % 6 + ", ")));
-		Assert.Equal(expected, written);
+		Assert.Equal(string.Concat(StaticMap.mStatic[0].Select(type => type + ", ")), written);
 	}
 }
