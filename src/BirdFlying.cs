@@ -38,7 +38,7 @@ public class BirdFlying : MonoBehaviour {
         else
         {
             //왼쪽 새
-            Vector3 end = new Vector3(7f, UnityEngine.Random.Range(0, GribManager.manager.mapSizeY) - 2f);
+            Vector3 end = new Vector3(7f, UnityEngine.Random.Range(0, GribManager.manager.mapSizeY), -2f);
             this.transform.localScale = new Vector3(-1f, 1f, 1f);
             Common.common.moveTolocal(this, end, 2f);
         }

@@ -205,7 +205,7 @@ public class Common : MonoBehaviour {
             }
             Obj.transform.localPosition = endLocalPosition;
 
-            Obj.isMove = false;
+            Obj.isMove = index + 1 < listPosition.Count;
             // After each point the jewel is written into the Jewels grid at its JewelPosition
             // cell, which this loop does not change.
             GribManager.manager.Jewels[(int)Obj.JewelPosition.x, (int)Obj.JewelPosition.y] = Obj;

@@ -179,6 +179,7 @@ public class EffectManager : MonoBehaviour
         {
             jc = Instantiate(Res.res.EffectPrefabs[16]);
         }
+        jc.transform.SetParent(EffectParent);
 
         jc.transform.localPosition = new Vector3(jewelPosition.x*0.59f, jewelPosition.y*0.59f, -0.3f);
         jc.transform.localPosition += Valuables.JewelCrashPos;
@@ -231,7 +232,7 @@ public class EffectManager : MonoBehaviour
 
     int GetMinPosY(int x)
     {
-        for (int y = 0; y < GribManager.manager.mapSizeX; y++)
+        for (int y = 0; y < GribManager.manager.mapSizeY; y++)
         {
             if (GribManager.manager.Cells[x + y * 8].isActiveAndEnabled)
                 return y;
@@ -241,7 +242,7 @@ public class EffectManager : MonoBehaviour
     int GetMaxPosY(int x)
     {
         int maxpos = 0;
-        for (int y = 0; y < GribManager.manager.mapSizeX; y++)
+        for (int y = 0; y < GribManager.manager.mapSizeY; y++)
         {
             if (GribManager.manager.Cells[x + y * 8].isActiveAndEnabled && y>maxpos)
                 maxpos = y;

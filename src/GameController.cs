@@ -146,7 +146,7 @@ public class GameController : MonoBehaviour
 			break;
 		case 2:
 			BlackPanel.SetActive (false);
-			Common.common.moveTolocal (GribManager.manager.Parent [0].gameObject, new Vector3 (-(GribManager.manager.mapSizeX - 1) * 0.59f / 2f, GribManager.manager.Parent [0].localPosition.y), 0.5f, PrepareStepOne (PrepareStep));
+			Common.common.moveTolocal (GribManager.manager.Parent [0].gameObject, new Vector3 (-(GribManager.manager.mapSizeX - 1) * 0.59f / 2f, GribManager.manager.Parent [0].localPosition.y), 0.5f, PrepareStepOne (3));
 			PrepareStep = 3;
 			break;
 		case 3:
@@ -272,7 +272,7 @@ public class GameController : MonoBehaviour
 
                 }
 
-                if (!jewelItemPointer.isDestroy)
+                if (jewelItemPointer != null && !jewelItemPointer.isDestroy)
                 {
                     Supporter.sp.reset(false);
                     UsingItem(CurrentItem.Type, (int)jewelItemPointer.JewelPosition.x, (int)jewelItemPointer.JewelPosition.y);
@@ -331,6 +331,8 @@ public class GameController : MonoBehaviour
 
 	void CellEffectSpiral (Vector2 pos)
 	{
+		if (GribManager.manager.Jewels [(int)pos.x, (int)pos.y] == null)
+			return;
 		int type = GribManager.manager.Jewels [(int)pos.x, (int)pos.y].JewelType;
 		for (int i = 0; i < GribManager.manager.mapSizeX; i++) {
 			for (int j = 0; j < GribManager.manager.mapSizeY; j++) {
@@ -358,7 +360,7 @@ public class GameController : MonoBehaviour
 	{
 		GetCellEffectRocket (pos);
 		StopCoroutine ("IECellEffectRocket");
-		StartCoroutine (IECellEffectRocket (pos));
+		StartCoroutine ("IECellEffectRocket", pos);
 	}
 
 	void GetCellEffectRocket (Vector2 pos)
@@ -838,6 +840,7 @@ public class GameController : MonoBehaviour
 				if (GribManager.manager.Jewels [i, j] != null && !GribManager.manager.Jewels [i, j].isDestroy && GribManager.manager.Jewels [i, j].JewelType == type) {
 					EffectManager.manager.SpawnMagicEffect (type, GribManager.manager.Jewels [i, j], target);
 					GribManager.manager.Jewels [i, j].JewelDestroy (count * 10);
+					count++;
 				}
 			}
 		}

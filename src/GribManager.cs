@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class GribManager : MonoBehaviour
@@ -85,7 +86,7 @@ public class GribManager : MonoBehaviour
                 y = int.Parse(stringresult[start + cnt * 5 + 5])
             };
             GameController.action.Tornados.Add(tornado);
-            Vector3 setpos = new Vector3(float.Parse(stringresult[start + cnt * 5 + 2]), float.Parse(stringresult[start + cnt * 5 + 3]), -0.05f);
+            Vector3 setpos = new Vector3(float.Parse(stringresult[start + cnt * 5 + 2], CultureInfo.InvariantCulture), float.Parse(stringresult[start + cnt * 5 + 3], CultureInfo.InvariantCulture), -0.05f);
             EffectManager.manager.InsTornado(setpos, tornado.Size);
             cnt++;
             tornadostart--;
@@ -237,6 +238,7 @@ public class GribManager : MonoBehaviour
             {
                 if (Jewels[i, j] != null && !Jewels[i, j].isDestroy)
                 {
+                    JewelsBox.Remove(Jewels[i, j]);
                     Common.common.moveTolocal(Jewels[i, j].gameObject, Jewels[i, j].JewelPosition * 0.59f, 0.5f);
                     if (Jewels[i, j].JewelType != 9)
                     {

@@ -132,6 +132,7 @@ public class Home : MonoBehaviour
 	public void SettingClick()
 	{
 		State = HomeState.SETTING;
+		StopCoroutine("DisableSetting");
 		Setting.SetActive(true);
 		Setting.transform.GetChild(0).GetComponent<Animation>().Play("settingOn");
 	}
@@ -142,7 +143,7 @@ public class Home : MonoBehaviour
 		Setting.transform.GetChild(0).GetComponent<Animation>().Play("settingOff");
 		
 		StopCoroutine("DisableSetting");
-		StartCoroutine(DisableSetting());
+		StartCoroutine("DisableSetting");
 	}
 
 	/// <summary>

@@ -76,7 +76,7 @@ public class Supporter : MonoBehaviour {
                 GetSupport(false);
                 GameController.action.RuleChecker(jewelAvaiable[0], jewelAvaiable[1]);
             }
-            else if(GameController.action.gameState == Valuables.GameState.LOSE
+            else if(GameController.action.gameState == Valuables.GameState.WIN
                 || GameController.action.gameState == Valuables.GameState.LOSE){
                 GPButtonController.buttoncontroller.Restart();
             }

@@ -87,6 +87,19 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void ALightningJewelsColumnEffectSpansAColumnTallerThanTheBoardIsWide()
+	{
+		Level(7);
+		Settle();
+		JewelCrash column = EffectManager.manager.SetBox[1];
+		At(3, 0).JewelPower = Valuables.JewelPower.LIGHTING;
+		At(3, 0).JewelDestroy(10);
+		Assert.Equal(0.155f * 8, column.transform.localScale.x, 3);
+		Assert.Equal(3.5f * 0.59f + Valuables.JewelCrashPos.y, column.transform.localPosition.y, 3);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void AMagicJewelSwappedWithAJewelCrashesAllOfThatColour()
 	{
 		Game game = Level(5);
@@ -128,6 +141,8 @@ public class PlayTests
 		Supporter.sp.GetSupport(false);
 		Assert.True(Supporter.sp.ismoremove);
 		Assert.False(Grib.boxSpriteRenderer.gameObject.activeSelf);
+		// the jewels dealt again are on the board, so none is left in the pool for the next refill
+		Assert.DoesNotContain(Grib.JewelsBox, j => Grib.Jewels.Cast<Jewel>().Contains(j));
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -38,7 +38,13 @@ public class PlayTests2
 		Assert.Equal(1, Controller.Target);
 		Assert.Equal(score + 1000 + 20 + 30, Controller.Score);
 		Assert.Contains("Birds: \"1/3\"", game.Run("show"));
-		Assert.NotNull(Game.Find("FlyingBird"));
+		GameObject bird = Game.Find("FlyingBird");
+		Assert.NotNull(bird);
+		// a bird from the left half flies out to the right, in front like one from the right half
+		game.Run("wait 3");
+		Assert.Equal(7f, bird.transform.localPosition.x);
+		Assert.Equal(-2f, bird.transform.localPosition.z);
+		Assert.InRange(bird.transform.localPosition.y, 0, 6);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -184,6 +190,21 @@ public class PlayTests2
 		Assert.Equal(crashed, Controller.jewelcount - count);
 		Assert.Equal("1", Controller.UIItem[System.Array.IndexOf(PlayCommands.ItemNames, item) - 1].transform.GetChild(0).GetComponent<Text>().text);
 		Settle();
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AnItemLetGoOverACellWithNoJewelIsNotUsed()
+	{
+		Game game = Level(9, ("spiral", 1));
+		Settle();
+		At(3, 2).gameObject.SetActive(false);
+		Grib.Jewels[3, 2] = null;
+
+		// the pointer finds the ice on that cell, and so the cell
+		game.Run("item spiral 3 2");
+		Assert.Equal(1, PlayerPrefs.GetInt("spiral"));
+		Assert.Equal(Valuables.GameState.PLAYING, Controller.gameState);
 		Assert.Empty(Engine.Errors);
 	}
 

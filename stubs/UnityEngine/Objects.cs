@@ -165,9 +165,11 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        /// <summary>Stops only coroutines started by that name; the scripts start theirs by
-        /// iterator, so this stops none of them, as in Unity.</summary>
-        public void StopCoroutine(string methodName) { }
+        public Coroutine StartCoroutine(string methodName, object value = null) => Engine.StartCoroutine(this, methodName, value);
+
+        /// <summary>Stops only coroutines started by that name; those started by iterator go on,
+        /// as in Unity.</summary>
+        public void StopCoroutine(string methodName) => routines.RemoveAll(c => c.name == methodName && (c.done = true));
 
         public void StopAllCoroutines()
         {

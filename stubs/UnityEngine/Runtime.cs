@@ -28,6 +28,7 @@ namespace UnityEngine
         internal float resumeAt;
         internal int frame;
         internal bool done;
+        internal string name;
     }
 
     public class AsyncOperation : YieldInstruction
@@ -404,6 +405,14 @@ namespace UnityEngine
             mb.routines.Add(c);
             routines.Add(c);
             Step(c);
+            return c;
+        }
+
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, string name, object value)
+        {
+            MethodInfo m = Method(mb.GetType(), name, value != null);
+            Coroutine c = StartCoroutine(mb, (IEnumerator)m?.Invoke(mb, value != null ? new[] { value } : null));
+            if (c != null) c.name = name;
             return c;
         }
 
