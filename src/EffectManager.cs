@@ -81,7 +81,7 @@ public class EffectManager : MonoBehaviour
             jc = Instantiate(Res.res.EffectPrefabs[15]).GetComponent<JewelCrash>();
         }
         jc.transform.SetParent(EffectParent);
-        jc.transform.localPosition = jewel.JewelPosition * 0.59f;
+        jc.transform.localPosition = jewel.JewelPosition * Valuables.cellSize;
         jc.transform.localPosition += Valuables.JewelCrashPos;
         jc.jewel = jewel;
         jc.gameObject.SetActive(true);
@@ -108,7 +108,7 @@ public class EffectManager : MonoBehaviour
         }
 
         jc.transform.SetParent(EffectParent);
-        jc.transform.localPosition = jewelPosition * 0.59f;
+        jc.transform.localPosition = jewelPosition * Valuables.cellSize;
         jc.transform.localPosition += Valuables.JewelCrashPos;
         jc.gameObject.SetActive(true);
 
@@ -160,7 +160,7 @@ public class EffectManager : MonoBehaviour
     public void Boom(Vector2 jewelPosition)
     {
         
-        BoomBox[0].transform.localPosition = jewelPosition * 0.59f;
+        BoomBox[0].transform.localPosition = jewelPosition * Valuables.cellSize;
         BoomBox[0].transform.localPosition += Valuables.JewelCrashPos;
         BoomBox[0].gameObject.SetActive(true);
         BoomBox.RemoveAt(0);
@@ -181,7 +181,7 @@ public class EffectManager : MonoBehaviour
         }
         jc.transform.SetParent(EffectParent);
 
-        jc.transform.localPosition = new Vector3(jewelPosition.x*0.59f, jewelPosition.y*0.59f, -0.3f);
+        jc.transform.localPosition = new Vector3(jewelPosition.x*Valuables.cellSize, jewelPosition.y*Valuables.cellSize, -0.3f);
         jc.transform.localPosition += Valuables.JewelCrashPos;
         jc.gameObject.SetActive(true);
     }
@@ -194,15 +194,15 @@ public class EffectManager : MonoBehaviour
         int maxy = GetMaxPosY((int)jewelPosition.x);
         GameObject obj = Instantiate(Res.res.EffectPrefabs[19]);
         obj.transform.SetParent(EffectParent);
-        obj.transform.localPosition = new Vector3(jewelPosition.x*0.59f, jewelPosition.y*0.59f, Valuables.JewelCrashPos.z-0.001f);
-        SetBox[0].transform.localPosition = new Vector2((maxx + minx) / 2f * 0.59f, jewelPosition.y * 0.59f);
+        obj.transform.localPosition = new Vector3(jewelPosition.x*Valuables.cellSize, jewelPosition.y*Valuables.cellSize, Valuables.JewelCrashPos.z-0.001f);
+        SetBox[0].transform.localPosition = new Vector2((maxx + minx) / 2f * Valuables.cellSize, jewelPosition.y * Valuables.cellSize);
         SetBox[0].transform.localPosition += Valuables.JewelCrashPos;
         SetBox[0].transform.localScale = new Vector3(0.155f * (maxx - minx + 1), 1, 1);
         SetBox[0].transform.localEulerAngles = Vector3.zero;
         SetBox[0].gameObject.SetActive(true);
         SetBox.RemoveAt(0);
 
-        SetBox[0].transform.localPosition = new Vector2(jewelPosition.x * 0.59f, (miny + maxy) / 2f * 0.59f);
+        SetBox[0].transform.localPosition = new Vector2(jewelPosition.x * Valuables.cellSize, (miny + maxy) / 2f * Valuables.cellSize);
         SetBox[0].transform.localPosition += Valuables.JewelCrashPos;
         SetBox[0].transform.localEulerAngles = new Vector3(0, 0, 90);
         SetBox[0].transform.localScale = new Vector3(0.155f * (maxy - miny + 1), 1, 1);
@@ -307,14 +307,14 @@ public class EffectManager : MonoBehaviour
         else
         { dx = 2.6f; }
         
-        Trap.transform.position = new Vector3(Trap.transform.position.x, (maxsizey+dx) * 0.59f / 2, Trap.transform.position.z);
+        Trap.transform.position = new Vector3(Trap.transform.position.x, (maxsizey+dx) * Valuables.cellSize / 2, Trap.transform.position.z);
     }
     #endregion
     
     #region 슈퍼버드
     public void EnergyUp()
     {
-        SuperBirdEnergy.fillAmount += 0.018518519f;
+        SuperBirdEnergy.fillAmount += 1f / Valuables.SBirdCondition;
         if (SuperBirdEnergy.fillAmount == 1f)
         {
             superBirdEffect[0].SetActive(true);
@@ -343,7 +343,7 @@ public class EffectManager : MonoBehaviour
     #region 점수 + 콤보 
     public void Score(int score, Vector2 jewelPosition)
     {
-        ScoreBox[0].transform.parent.localPosition = jewelPosition * 0.59f;
+        ScoreBox[0].transform.parent.localPosition = jewelPosition * Valuables.cellSize;
         ScoreBox[0].transform.parent.localPosition += Valuables.ScorePos;
         ScoreBox[0].transform.parent.gameObject.SetActive(true);
         ScoreBox[0].GetComponent<Animation>().Play("Score");
@@ -619,7 +619,7 @@ public class EffectManager : MonoBehaviour
             ice = Instantiate(Res.res.EffectPrefabs[14]);
         }
         ice.transform.SetParent(EffectParent);
-        ice.transform.localPosition = new Vector3(x, y) * 0.59f;
+        ice.transform.localPosition = new Vector3(x, y) * Valuables.cellSize;
         ice.transform.localPosition += Valuables.JewelCrashPos;
         ice.SetActive(true);
     }
@@ -628,7 +628,7 @@ public class EffectManager : MonoBehaviour
         GameObject Ice = Instantiate(Res.res.EffectPrefabs[13]);
         Ice.transform.SetParent(EffectParent);
         Ice.transform.localScale = new Vector3(1, scale, 1);
-        Ice.transform.localPosition = new Vector3(x * 0.59f, y * 0.59f);
+        Ice.transform.localPosition = new Vector3(x * Valuables.cellSize, y * Valuables.cellSize);
         Common.common.moveEffectTo(Ice, new Vector3(Ice.transform.position.x - 5 * -scale, Ice.transform.position.y, Ice.transform.position.z), 7f, IEDestroyrocketfire(Ice));
     }
     IEnumerator IEDestroyrocketfire(GameObject obj)
@@ -650,7 +650,7 @@ public class EffectManager : MonoBehaviour
             eff = Instantiate(Res.res.EffectPrefabs[16]);
         }
         eff.transform.SetParent(EffectParent);
-        eff.transform.localPosition = new Vector3(jewel.JewelPosition.x * 0.59f, jewel.JewelPosition.y * 0.59f, -1.9f);
+        eff.transform.localPosition = new Vector3(jewel.JewelPosition.x * Valuables.cellSize, jewel.JewelPosition.y * Valuables.cellSize, -1.9f);
         eff.GetComponent<ParticleSystem>().GetComponent<Renderer>().material = Res.res.featherMaterial[jewel.JewelType];
         eff.SetActive(true);
         StartCoroutine(disablePatical(eff));

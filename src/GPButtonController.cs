@@ -28,7 +28,7 @@ public class GPButtonController : MonoBehaviour
                 Supporter.sp.DisableSP();
             }
             PauseUI.gameObject.SetActive(true);
-            WaitToChangeScene(null, PauseUI.transform.GetChild(0).gameObject, "ShowPopup", 0.5f, WaitToPause());
+            WaitToChangeScene(null, PauseUI.transform.GetChild(0).gameObject, "ShowPopup", Valuables.POPUP_DELAY_TIME, WaitToPause());
 
             if (GoogleMobileAd.IsInterstitialReady)
             {
@@ -48,14 +48,14 @@ public class GPButtonController : MonoBehaviour
         switch(GameController.action.gameState)
         {
             case Valuables.GameState.PAUSE:
-                WaitToChangeScene(Valuables.SCENE_PLAY, PauseUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_PLAY, PauseUI.transform.GetChild(0).gameObject, "HidePopup", Valuables.POPUP_DELAY_TIME);
                 break;
             case Valuables.GameState.WIN:
-                WaitToChangeScene(Valuables.SCENE_PLAY, WinUI.transform.GetChild(1).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_PLAY, WinUI.transform.GetChild(1).gameObject, "HidePopup", Valuables.POPUP_DELAY_TIME);
                 WinUI.transform.GetChild(0).gameObject.SetActive(false);
                 break;
             case Valuables.GameState.LOSE:
-                WaitToChangeScene(Valuables.SCENE_PLAY, GameOverUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_PLAY, GameOverUI.transform.GetChild(0).gameObject, "HidePopup", Valuables.POPUP_DELAY_TIME);
                 break;
         }
     }
@@ -93,7 +93,7 @@ public class GPButtonController : MonoBehaviour
     {
         if (GameController.action.gameState == Valuables.GameState.PAUSE)
         {
-            WaitToChangeScene(null, PauseUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f, WaitToResume());
+            WaitToChangeScene(null, PauseUI.transform.GetChild(0).gameObject, "HidePopup", Valuables.POPUP_DELAY_TIME, WaitToResume());
         }
         if (!GoogleMobileAd.IsInterstitialReady)
         {
@@ -122,25 +122,25 @@ public class GPButtonController : MonoBehaviour
         switch (GameController.action.gameState)
         {
             case Valuables.GameState.PAUSE:
-                WaitToChangeScene(Valuables.SCENE_SELECTMAP, PauseUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_SELECTMAP, PauseUI.transform.GetChild(0).gameObject, "HidePopup", Valuables.POPUP_DELAY_TIME);
                 break;
             case Valuables.GameState.WIN:
-                WaitToChangeScene(Valuables.SCENE_SELECTMAP, WinUI.transform.GetChild(1).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_SELECTMAP, WinUI.transform.GetChild(1).gameObject, "HidePopup", Valuables.POPUP_DELAY_TIME);
                 WinUI.transform.GetChild(0).gameObject.SetActive(false);
                 break;
             case Valuables.GameState.LOSE:
-                WaitToChangeScene(Valuables.SCENE_SELECTMAP, GameOverUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_SELECTMAP, GameOverUI.transform.GetChild(0).gameObject, "HidePopup", Valuables.POPUP_DELAY_TIME);
                 break;
         }
     }
 
     public void NextLevel()
     {
-        if (GameController.action.gameState == Valuables.GameState.WIN && PLayerInfo.MapPlayer.Level < 48)
+        if (GameController.action.gameState == Valuables.GameState.WIN && PLayerInfo.MapPlayer.Level < Valuables.MaxLevel)
         {
             Preload.map = DataLoader.MyData[PLayerInfo.MapPlayer.Level];
             PlayerPrefs.SetInt("LASTINDEX", PLayerInfo.MapPlayer.Level);
-            WaitToChangeScene(Valuables.SCENE_PRELOAD, WinUI.transform.GetChild(1).gameObject, "HidePopup", 0.5f);
+            WaitToChangeScene(Valuables.SCENE_PRELOAD, WinUI.transform.GetChild(1).gameObject, "HidePopup", Valuables.POPUP_DELAY_TIME);
             WinUI.transform.GetChild(0).gameObject.SetActive(false);
         }
         else

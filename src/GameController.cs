@@ -56,7 +56,7 @@ public class GameController : MonoBehaviour
 
 	#region item
 
-	private float dropwait = 0.5f;
+	private float dropwait = Valuables.DROPWAITTIME;
 
 	#endregion
 
@@ -113,7 +113,7 @@ public class GameController : MonoBehaviour
 
 	public void StartGame ()
 	{
-		Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, Vector3.zero, 0.5f, PrepareStepOne(PrepareStep));
+		Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, Vector3.zero, Valuables.PREPAREMOVETIME, PrepareStepOne(PrepareStep));
 		TestThis ();
 	}
 
@@ -127,7 +127,7 @@ public class GameController : MonoBehaviour
 			GameObject tmp = TouchChecker (Input.mousePosition);
 			if (tmp == null || tmp.CompareTag ("block") == false) {
 				PrepareStep = 2;
-				Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, new Vector3 (543, 0), 0.5f, PrepareStepOne (PrepareStep));
+				Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, new Vector3 (543, 0), Valuables.PREPAREMOVETIME, PrepareStepOne (PrepareStep));
 				GribManager.manager.Parent [4].GetChild (3).gameObject.SetActive (false);
 			}
 		} else if (gameState == Valuables.GameState.ITEMUSING) {
@@ -146,7 +146,7 @@ public class GameController : MonoBehaviour
 			break;
 		case 2:
 			BlackPanel.SetActive (false);
-			Common.common.moveTolocal (GribManager.manager.Parent [0].gameObject, new Vector3 (-(GribManager.manager.mapSizeX - 1) * 0.59f / 2f, GribManager.manager.Parent [0].localPosition.y), 0.5f, PrepareStepOne (3));
+			Common.common.moveTolocal (GribManager.manager.Parent [0].gameObject, new Vector3 (-(GribManager.manager.mapSizeX - 1) * Valuables.cellSize / 2f, GribManager.manager.Parent [0].localPosition.y), Valuables.PREPAREMOVETIME, PrepareStepOne (3));
 			PrepareStep = 3;
 			break;
 		case 3:
@@ -167,7 +167,7 @@ public class GameController : MonoBehaviour
 			GameObject tmp = TouchChecker (Input.mousePosition);
 			if (tmp == null || tmp.CompareTag ("block") == false) {
 				PrepareStep = 2;
-				Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, new Vector3 (543, 0), 0.5f, PrepareStepOne(PrepareStep));
+				Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, new Vector3 (543, 0), Valuables.PREPAREMOVETIME, PrepareStepOne(PrepareStep));
 				GribManager.manager.Parent [4].GetChild (3).gameObject.SetActive (false);
 			}
 		} else if (gameState == Valuables.GameState.ITEMUSING) {
@@ -181,7 +181,7 @@ public class GameController : MonoBehaviour
 	{
 		if (PrepareStep == 1 && gameState == Valuables.GameState.PREPARE) {
 			PrepareStep = 2;
-			Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, new Vector3 (543, 41, 0), 0.5f, PrepareStepOne (PrepareStep));
+			Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, new Vector3 (543, 41, 0), Valuables.PREPAREMOVETIME, PrepareStepOne (PrepareStep));
 			GribManager.manager.Parent [4].GetChild (3).gameObject.SetActive (false);
 		}	
 	}
@@ -261,7 +261,7 @@ public class GameController : MonoBehaviour
             bool isused = false;
             if (PointerItem != null)
             {
-                if (PointerItem.tag.CompareTo("Cell") == 0)
+                if (PointerItem.tag.CompareTo(Valuables.CELLTAG) == 0)
                 {
                     Vector2 tmp = PointerItem.GetComponent<Cell>().CellPosition;
                     jewelItemPointer = GribManager.manager.Jewels[(int)tmp.x, (int)tmp.y];
@@ -292,10 +292,10 @@ public class GameController : MonoBehaviour
 		if (PrePointer != obj && obj != null) {
 			CellCancelEffect ();
 
-			if (obj.tag.CompareTo ("Jewel") == 0) {
+			if (obj.tag.CompareTo (Valuables.JEWELTAG) == 0) {
 				CurPos = obj.GetComponent<Jewel> ().JewelPosition;
 
-			} else if (obj.tag.CompareTo ("Cell") == 0) {
+			} else if (obj.tag.CompareTo (Valuables.CELLTAG) == 0) {
 				CurPos = obj.GetComponent<Cell> ().CellPosition;
 			}
 
@@ -458,8 +458,8 @@ public class GameController : MonoBehaviour
     private IEnumerator WaitToExMagicPower(Jewel jewel1,Jewel jewel2)
     {
         Doing = Valuables.Do.JEWELPROCESS;
-        Common.common.moveTolocal(jewel1.gameObject, jewel2.JewelPosition * 0.59f, 0.16f);
-        Common.common.moveTolocal(jewel2.gameObject, jewel1.JewelPosition * 0.59f, 0.16f);
+        Common.common.moveTolocal(jewel1.gameObject, jewel2.JewelPosition * Valuables.cellSize, Valuables.SWAPTIME);
+        Common.common.moveTolocal(jewel2.gameObject, jewel1.JewelPosition * Valuables.cellSize, Valuables.SWAPTIME);
         yield return new WaitForSeconds(0.3f);
         MagicPowerExe(jewel1, jewel2);
 
@@ -510,8 +510,8 @@ public class GameController : MonoBehaviour
 				ListProcess (tmpList2, false, isMagic2);
 			}
 
-			Common.common.moveTolocal (jewel1.gameObject, jewel1.JewelPosition * 0.59f, 0.16f);
-			Common.common.moveTolocal (jewel2.gameObject, jewel2.JewelPosition * 0.59f, 0.16f, birdMoving ());
+			Common.common.moveTolocal (jewel1.gameObject, jewel1.JewelPosition * Valuables.cellSize, Valuables.SWAPTIME);
+			Common.common.moveTolocal (jewel2.gameObject, jewel2.JewelPosition * Valuables.cellSize, Valuables.SWAPTIME, birdMoving ());
 			StepCount++;
 			EffectManager.manager.SetTornadoText (false);
 		} else {
@@ -588,7 +588,7 @@ public class GameController : MonoBehaviour
 			StopCoroutine ("Dropall");
 			StartCoroutine (Dropall (bonus));
 		} else {
-			dropwait = 0.5f+bonus;
+			dropwait = Valuables.DROPWAITTIME+bonus;
 		}	
 	}
 
@@ -621,7 +621,7 @@ public class GameController : MonoBehaviour
     IEnumerator Dropall(float bonus = 0)
 	{
 		iswait = true;
-		dropwait = 0.5f+bonus;
+		dropwait = Valuables.DROPWAITTIME+bonus;
         while (dropwait > 0)
         {
             yield return null;
@@ -743,12 +743,12 @@ public class GameController : MonoBehaviour
 		col2d = Physics2D.OverlapPoint (pointerPos+bonus);
 
 		if (col2d != null) {
-			if (col2d.tag.CompareTo ("Jewel") == 0 ) {
+			if (col2d.tag.CompareTo (Valuables.JEWELTAG) == 0 ) {
 				return col2d.gameObject;
-			} else if (col2d.tag.CompareTo ("Item") == 0 && gameState == Valuables.GameState.PLAYING) {
+			} else if (col2d.tag.CompareTo (Valuables.ITEMTAG) == 0 && gameState == Valuables.GameState.PLAYING) {
                 
 				CollectItem (col2d.gameObject);
-			} else if (gameState == Valuables.GameState.ITEMUSING && col2d.tag.CompareTo ("Effect") == 0) {
+			} else if (gameState == Valuables.GameState.ITEMUSING && col2d.tag.CompareTo (Valuables.ICETAG) == 0) {
 				return col2d.transform.parent.gameObject;
 			}
 		}
@@ -810,7 +810,7 @@ public class GameController : MonoBehaviour
 
 	void MagicPowerExe (Jewel jewel1, Jewel jewel2)
 	{
-		Common.common.moveTolocal (jewel2.gameObject, jewel2.JewelPosition * 0.59f, 0.16f, birdMoving ());
+		Common.common.moveTolocal (jewel2.gameObject, jewel2.JewelPosition * Valuables.cellSize, Valuables.SWAPTIME, birdMoving ());
 		if (jewel1.JewelPower == Valuables.JewelPower.MAGIC) {
 			MagicPower (jewel2.JewelType, jewel1.transform.localPosition);
 			jewel1.JewelDestroy (10);
@@ -1127,7 +1127,7 @@ public class GameController : MonoBehaviour
 
 		Rocket rocket = EffectManager.manager.ItemAnimation [2].GetComponent<Rocket> ();
 		rocket.x = x;
-		rocket.transform.localPosition = new Vector3 (x * 0.59f, -1f, -3f);
+		rocket.transform.localPosition = new Vector3 (x * Valuables.cellSize, -1f, -3f);
 		SpriteRenderer s = EffectManager.manager.ItemCancelEffect (Items [4].transform.localPosition, Valuables.Item.ROCKET, false, true);
 		s.sprite = Res.res.ItemSprite [3];
 		s.gameObject.SetActive (true);
@@ -1429,7 +1429,7 @@ public class GameController : MonoBehaviour
             return true;
 		case Valuables.JewelPower.MAGIC:
 			int type = UnityEngine.Random.Range (0, 6);
-			MagicPower (type, jewel.JewelPosition * 0.59f);
+			MagicPower (type, jewel.JewelPosition * Valuables.cellSize);
 			jewel.JewelDestroy (10);
 			return true;
 		}
@@ -1445,7 +1445,7 @@ public class GameController : MonoBehaviour
 
 	public void UnLockNextLevel ()
 	{
-		for (int i = 0; i < 48; i++) {
+		for (int i = 0; i < Valuables.MaxLevel; i++) {
 			if (DataLoader.MyData [i].Locked) {
 				DataLoader.MyData [i].Locked = false;
 				PlayerUtils pu = new PlayerUtils ();

@@ -95,11 +95,11 @@ public class GribManager : MonoBehaviour
 
     private void SetRootParent()
     {
-        float y = (-mapSizeY + 1) * (0.59f / 2) + 0.2f;
+        float y = (-mapSizeY + 1) * (Valuables.cellSize / 2) + 0.2f;
         Parent[0].localPosition = new Vector3(-7, y);
-        Parent[1].localPosition = new Vector3((-mapSizeX + 1) * (0.59f / 2), y);
-        Parent[2].localPosition = new Vector3((-mapSizeX + 1) * (0.59f / 2), y, -0.1f);
-        Parent[3].localPosition = new Vector3((-mapSizeX + 1) * (0.59f / 2), y, -0.2f);
+        Parent[1].localPosition = new Vector3((-mapSizeX + 1) * (Valuables.cellSize / 2), y);
+        Parent[2].localPosition = new Vector3((-mapSizeX + 1) * (Valuables.cellSize / 2), y, -0.1f);
+        Parent[3].localPosition = new Vector3((-mapSizeX + 1) * (Valuables.cellSize / 2), y, -0.2f);
         Parent[4].GetChild(3).GetComponent<UnityEngine.UI.Text>().text = Valuables.GAMETARGET.ToString();
         Parent[4].GetChild(1).GetComponent<UnityEngine.UI.Text>().text = "Rescue " + Valuables.GAMETARGET + " birds to win";
         EffectManager.manager.Settaget();
@@ -132,7 +132,7 @@ public class GribManager : MonoBehaviour
                 bool iscell = Cells[loopX + y * 8].isActiveAndEnabled;
                 if (iscell)
                 {
-                    StartCoroutine(Common.moveFromLocal(JewelsIns(loopX, y,true,x),new Vector3(loopX * 0.59f, y * 0.59f), 10f));
+                    StartCoroutine(Common.moveFromLocal(JewelsIns(loopX, y,true,x),new Vector3(loopX * Valuables.cellSize, y * Valuables.cellSize), 10f));
                     Cells[loopX + y * 8].SetDropTrend();
                 }
                 yield return new WaitForSeconds(0.015f);
@@ -180,7 +180,7 @@ public class GribManager : MonoBehaviour
             boxSpriteRenderer.transform.GetChild(0).transform.localPosition = new Vector3(0, 0.13f, -0.01f);
             boxSpriteRenderer.transform.GetChild(0).transform.localEulerAngles = new Vector3(0, 0, 358.9999f);
             yield return new WaitForSeconds(0.3f);
-            Vector3 zeroPos = new Vector3((mapSizeX - 1) / 2f * 0.59f, (mapSizeY - 1) / 2f * 0.59f, -0.5f);
+            Vector3 zeroPos = new Vector3((mapSizeX - 1) / 2f * Valuables.cellSize, (mapSizeY - 1) / 2f * Valuables.cellSize, -0.5f);
             boxSpriteRenderer.transform.localPosition = new Vector3(boxSpriteRenderer.transform.localPosition.x, boxSpriteRenderer.transform.localPosition.y, -0.4f);
             Common.common.StopAllCoroutines();
             int cnt = 0;
@@ -239,7 +239,7 @@ public class GribManager : MonoBehaviour
                 if (Jewels[i, j] != null && !Jewels[i, j].isDestroy)
                 {
                     JewelsBox.Remove(Jewels[i, j]);
-                    Common.common.moveTolocal(Jewels[i, j].gameObject, Jewels[i, j].JewelPosition * 0.59f, 0.5f);
+                    Common.common.moveTolocal(Jewels[i, j].gameObject, Jewels[i, j].JewelPosition * Valuables.cellSize, 0.5f);
                     if (Jewels[i, j].JewelType != 9)
                     {
                         int a = randomjewel(i, j, 1);
@@ -283,7 +283,7 @@ public class GribManager : MonoBehaviour
         jewelTmp.RenderAnimator.runtimeAnimatorController = null;
         jewelTmp.gameObject.SetActive(true);
         jewelTmp.JewelPosition = new Vector2(x, y);
-        jewelTmp.transform.localPosition = new Vector3(x * 0.59f, 4.8f);
+        jewelTmp.transform.localPosition = new Vector3(x * Valuables.cellSize, Valuables.basePosY);
         jewelTmp.JewelPower = Valuables.JewelPower.NOMAL;
         jewelTmp.GetComponent<Collider2D>().enabled = true;
         jewelTmp.Render.gameObject.SetActive(true);
@@ -315,7 +315,7 @@ public class GribManager : MonoBehaviour
         JewelsBox.RemoveAt(0);
         target.gameObject.SetActive(true);
         target.JewelPosition = new Vector2(x, y);
-        target.transform.localPosition = new Vector3(x * 0.59f, y * 0.59f);
+        target.transform.localPosition = new Vector3(x * Valuables.cellSize, y * Valuables.cellSize);
         target.JewelType = type;
         target.Render.transform.localPosition = Vector3.zero;
         target.Render.transform.localScale = new Vector3(1, 1, 1);
@@ -416,7 +416,7 @@ public class GribManager : MonoBehaviour
                 {
                     IsLoop = true;
                     Jewel tmpjewel = JewelsIns(i, mapSizeY - 1,false,1);
-                    tmpjewel.transform.localPosition = new Vector2(i * 0.59f, 4.8f+0.59f*yPlus);
+                    tmpjewel.transform.localPosition = new Vector2(i * Valuables.cellSize, Valuables.basePosY+Valuables.cellSize*yPlus);
                     tmpjewel.JewelDrop();
                     GameController.action.lastJewel = tmpjewel;
                 }
@@ -636,26 +636,26 @@ public class GribManager : MonoBehaviour
         {
             borderobject = Instantiate(Res.res.BorderPrefabs[6]);
             borderobject.transform.SetParent(parent);
-            borderobject.transform.localPosition = new Vector3(x * 0.59f - f, y * 0.59f - f, -0.001f);
+            borderobject.transform.localPosition = new Vector3(x * Valuables.cellSize - f, y * Valuables.cellSize - f, -0.001f);
         }
         if (x - 1 >= 0 && y + 1 < mapSizeY && Cells[(x - 1) + (y) * 8].isActiveAndEnabled && Cells[x + (y + 1) * 8].isActiveAndEnabled)
         {
             borderobject = Instantiate(Res.res.BorderPrefabs[4]);
             borderobject.transform.SetParent(parent);
-            borderobject.transform.localPosition = new Vector3(x * 0.59f - f, y * 0.59f + f, -0.001f);
+            borderobject.transform.localPosition = new Vector3(x * Valuables.cellSize - f, y * Valuables.cellSize + f, -0.001f);
         }
 
         if (x + 1 < mapSizeX && y - 1 >= 0 && Cells[(x + 1) + (y) * 8].isActiveAndEnabled && Cells[x + (y - 1) * 8].isActiveAndEnabled)
         {
             borderobject = Instantiate(Res.res.BorderPrefabs[7]);
             borderobject.transform.SetParent(parent);
-            borderobject.transform.localPosition = new Vector3(x * 0.59f + f, y * 0.59f - f, -0.001f);
+            borderobject.transform.localPosition = new Vector3(x * Valuables.cellSize + f, y * Valuables.cellSize - f, -0.001f);
         }
         if (x + 1 < mapSizeX && y + 1 < mapSizeY && Cells[(x + 1) + (y) * 8].isActiveAndEnabled && Cells[x + (y + 1) * 8].isActiveAndEnabled)
         {
             borderobject = Instantiate(Res.res.BorderPrefabs[5]);
             borderobject.transform.SetParent(parent);
-            borderobject.transform.localPosition = new Vector3(x * 0.59f + f, y * 0.59f + f, -0.001f);
+            borderobject.transform.localPosition = new Vector3(x * Valuables.cellSize + f, y * Valuables.cellSize + f, -0.001f);
         }
 
     }

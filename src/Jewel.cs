@@ -59,10 +59,10 @@ public class Jewel : MonoBehaviour
     {
         GribManager.manager.BirdBonus((int)JewelPosition.x, (int)JewelPosition.y, isusingitem);
         yield return new WaitForSeconds(0.19999999f);
-        Common.common.moveTolocal(gameObject, localposition*0.59f, 0.23f);
+        Common.common.moveTolocal(gameObject, localposition*cellSize, MOVETIME);
         if (birdType == 1) score = GetBirdScore();
         JewelPowerExec();
-        yield return new WaitForSeconds(0.23f);
+        yield return new WaitForSeconds(MOVETIME);
         if (JewelType < 6) EffectManager.manager.E_JewelCrash(this, JewelType, score, false);
         afterDestroy();
     }
@@ -173,21 +173,21 @@ public class Jewel : MonoBehaviour
         }
         MoveListPos = FindNewListPosition();
         Vector2 localpos = transform.localPosition;
-        if (MoveListPos[MoveListPos.Count - 1] != JewelPosition*0.59f)
+        if (MoveListPos[MoveListPos.Count - 1] != JewelPosition*cellSize)
         {
             SpawnJewelPos(MoveListPos[MoveListPos.Count - 1]);
-            Common.common.moveFromList(this, MoveListPos, 5f);          
+            Common.common.moveFromList(this, MoveListPos, DROPSPEED);          
         }
-        else if(localpos != JewelPosition*0.59f)
+        else if(localpos != JewelPosition*cellSize)
         {
-            Common.common.moveFromLocal(this, JewelPosition * 0.59f, 5f);
+            Common.common.moveFromLocal(this, JewelPosition * cellSize, DROPSPEED);
             
         }
     }
     void SpawnJewelPos(Vector2 newp)
     {
-        int x = Mathf.RoundToInt(newp.x / 0.59f);
-        int y = Mathf.RoundToInt(newp.y / 0.59f);
+        int x = Mathf.RoundToInt(newp.x / cellSize);
+        int y = Mathf.RoundToInt(newp.y / cellSize);
 
         GribManager.manager.Jewels[(int)JewelPosition.x, (int)JewelPosition.y] = null;
         GribManager.manager.Jewels[x, y] = this;
@@ -201,12 +201,12 @@ public class Jewel : MonoBehaviour
 
         int x = (int)JewelPosition.x;
         int y = (int)JewelPosition.y - 1;
-        listtmp.Add(JewelPosition * 0.59f);
+        listtmp.Add(JewelPosition * cellSize);
         while (y >= 0)
         {
-            if (isNextDrop(x, y, 1)) listtmp.Add(new Vector2(x, y) * 0.59f);
-            else if (isNextDrop(x + 1, y, 0)) listtmp.Add(new Vector2(++x, y) * 0.59f);
-            else if (isNextDrop(x - 1, y, 2)) listtmp.Add(new Vector2(--x, y) * 0.59f);
+            if (isNextDrop(x, y, 1)) listtmp.Add(new Vector2(x, y) * cellSize);
+            else if (isNextDrop(x + 1, y, 0)) listtmp.Add(new Vector2(++x, y) * cellSize);
+            else if (isNextDrop(x - 1, y, 2)) listtmp.Add(new Vector2(--x, y) * cellSize);
             else  break;
 
             y--;
@@ -317,8 +317,8 @@ public class Jewel : MonoBehaviour
                 GribManager.manager.BirdList[(int)(newPos.y * 8 + newPos.x)] = this;
                 Jewel newJewel = GribManager.manager.Jewels[(int)newPos.x, (int)newPos.y];
                 GameController.action.Swap2Jewel(this, newJewel);
-                Common.common.moveTolocal(this, JewelPosition * 0.59f,0.16f, null, true);
-                Common.common.moveTolocal(newJewel, newJewel.JewelPosition * 0.59f, 0.16f, null, false);
+                Common.common.moveTolocal(this, JewelPosition * cellSize, SWAPTIME, null, true);
+                Common.common.moveTolocal(newJewel, newJewel.JewelPosition * cellSize, SWAPTIME, null, false);
             }
 
         }
@@ -489,7 +489,7 @@ public class Jewel : MonoBehaviour
     {
         GribManager.manager.Jewels[(int)newpos.x, (int)newpos.y] = this;
         JewelPosition = newpos;
-        Common.common.moveTolocal(this, JewelPosition * 0.59f, 0.16f, null, true);
+        Common.common.moveTolocal(this, JewelPosition * cellSize, SWAPTIME, null, true);
     }
     #endregion
     #region 바이러스
@@ -515,7 +515,7 @@ public class Jewel : MonoBehaviour
                 JewelPosition = newp;
                 GribManager.manager.Jewels[(int)newp.x, (int)newp.y] = this;
                 RenderAnimator.Play("Jump");
-                Common.common.moveTolocal(this, JewelPosition * 0.59f, 0.5f, null, true);
+                Common.common.moveTolocal(this, JewelPosition * cellSize, 0.5f, null, true);
             }
         }
     }

@@ -72,7 +72,7 @@ public class PlayerUtils {
         List<Player> results = new List<Player>();
         string saveData = PlayerPrefs.GetString(KEY_DATA,string.Empty);
         dataSplit = saveData.Split(',');            
-        for (int i = 0; i < 48; i++)
+        for (int i = 0; i < Valuables.MaxLevel; i++)
         {
             p = new Player();
             p.Level = i + 1;

@@ -20,7 +20,7 @@ public class Preload : MonoBehaviour
 		PLayerInfo.MODE = 1;
 		PLayerInfo.MapPlayer = map;
 
-		AsyncOperation async = Application.LoadLevelAsync("PlayScene");
+		AsyncOperation async = Application.LoadLevelAsync(Valuables.SCENE_PLAY);
 		// With activation held back, progress stops near 0.9, so the loop waits for 0.89 rather
 		// than 1 and then activates the scene itself.
 		async.allowSceneActivation = false;

@@ -10,8 +10,8 @@ public class Rocket : MonoBehaviour {
     void OnEnable() {
         // x*0.59 gives the column's local x; for x = 2 and mapSizeY = 9 the target is (1.18,
         // 8*0.59 - 0.1 = 4.62).
-        transform.localPosition = new Vector3(x*0.59f, -1, -3);
-        StartCoroutine(RocketMoving(new Vector3(x*0.59f,(GribManager.manager.mapSizeY-1)*0.59f - 0.1f, -3), 0.8f));
+        transform.localPosition = new Vector3(x*Valuables.cellSize, -1, -3);
+        StartCoroutine(RocketMoving(new Vector3(x*Valuables.cellSize,(GribManager.manager.mapSizeY-1)*Valuables.cellSize - 0.1f, -3), 0.8f));
     }
 
     IEnumerator RocketMoving(Vector3 _endLocalposition, float _time){

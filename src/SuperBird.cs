@@ -9,9 +9,9 @@ using System.Collections;
 public class SuperBird : MonoBehaviour {
     public float Targety;
     void OnEnable(){
-        gameObject.transform.localPosition = new Vector3(-1, Targety * 0.59f, -3);
+        gameObject.transform.localPosition = new Vector3(-1, Targety * Valuables.cellSize, -3);
         Common.common.moveTolocal(gameObject, new Vector3(5.12f,
-            Targety * 0.59f, transform.localPosition.z), 1.2f, disable());
+            Targety * Valuables.cellSize, transform.localPosition.z), Valuables.SBFLYTIME, disable());
     }
 
     IEnumerator disable(){

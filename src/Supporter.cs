@@ -16,7 +16,7 @@ public class Supporter : MonoBehaviour {
     /// Seconds of idle play before a hint; reset(bool) sets it back to 5 and reset(float) to 5 plus
     /// a bonus, so reset(2.5f) gives 7.5.
     /// </summary>
-    public float cd = 5;
+    public float cd = Valuables.SUPPORTTIME;
     /// <summary>
     /// True when a move was found or the game is already won or lost, and false only after a full
     /// scan finds nothing.
@@ -44,7 +44,7 @@ public class Supporter : MonoBehaviour {
     }
 
     IEnumerator Start(){
-        yield return new WaitForSeconds(5);
+        yield return new WaitForSeconds(Valuables.SUPPORTTIME);
         while(true){
             if(GameController.action.gameState == Valuables.GameState.PLAYING && cd > 0){
                 cd -= Time.deltaTime;
@@ -55,7 +55,7 @@ public class Supporter : MonoBehaviour {
                 // next runs out.
                 if(jewelAvaiable[0] == null){
                     GetSupport(true);
-                    cd = 5;
+                    cd = Valuables.SUPPORTTIME;
                 }
                 else{
                     if(!isReset){
@@ -210,13 +210,13 @@ public class Supporter : MonoBehaviour {
         if(isnull){
             jewelAvaiable[0] = jewelAvaiable[1] = null;
         }
-        cd = 5;
+        cd = Valuables.SUPPORTTIME;
         DisableSP();
         isReset = false;
     }
 
     public void reset(float bonus){
-        cd = 5 + bonus;
+        cd = Valuables.SUPPORTTIME + bonus;
     }
 
     public void DisableSP(){

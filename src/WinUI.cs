@@ -81,7 +81,7 @@ public class WinUI : MonoBehaviour {
     public void SaveData()
     {
         PlayerUtils user = new PlayerUtils();
-        if (PLayerInfo.MapPlayer.Level < 48)
+        if (PLayerInfo.MapPlayer.Level < Valuables.MaxLevel)
         {
             DataLoader.MyData[PLayerInfo.MapPlayer.Level].Locked = false;
         }
