@@ -46,7 +46,7 @@ public class Cell : MonoBehaviour {
     }
     void addEffectRender()
     {
-        tmp = (GameObject)Instantiate(Res.res.EffectPrefabs[5]);
+        tmp = Instantiate(Res.res.EffectPrefabs[5]);
         tmp.transform.SetParent(this.transform);
         tmp.transform.localPosition = Res.res.EffectPrefabs[5].transform.localPosition;
         EffectRender = tmp.GetComponent<SpriteRenderer>();
@@ -98,7 +98,7 @@ public class Cell : MonoBehaviour {
     {
         if (Effect == null)
         {
-            Effect = (GameObject)Instantiate(Res.res.EffectPrefabs[8]);
+            Effect = Instantiate(Res.res.EffectPrefabs[8]);
             Effect.transform.SetParent(this.transform, false);
         }
         Effect.SetActive(true);

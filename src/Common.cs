@@ -244,10 +244,9 @@ public class Common : MonoBehaviour {
     /// </summary>
     public static IEnumerator moveFromLocal(Jewel Obj, Vector3 targetLocalPosition, float speed)
     {
-        Vector3 endLocalPosition = targetLocalPosition;
-        while (Obj.transform.localPosition.y - endLocalPosition.y > 0.1f)
+        while (Obj.transform.localPosition.y - targetLocalPosition.y > 0.1f)
         {
-            Obj.transform.localPosition = Vector3.MoveTowards(Obj.transform.localPosition, endLocalPosition, Time.deltaTime * speed);
+            Obj.transform.localPosition = Vector3.MoveTowards(Obj.transform.localPosition, targetLocalPosition, Time.deltaTime * speed);
             yield return null;
         }
         Obj.transform.localPosition = targetLocalPosition;
@@ -265,8 +264,8 @@ public class Common : MonoBehaviour {
     }
     IEnumerator IEmoveFromLocal(Jewel Obj, Vector2 targetLocalPosition, float speed)
     {
-        // The cast gives z 0, and the snap after the loop also lands at z 0.
-        Vector3 endLocalPosition = (Vector3)targetLocalPosition;
+        // As a Vector3 the target has z 0, and the snap after the loop also lands at z 0.
+        Vector3 endLocalPosition = targetLocalPosition;
         lastObj = Obj;
         Obj.isMove = true;
         while (Obj.transform.localPosition.y - endLocalPosition.y > 0.1f)
@@ -313,10 +312,9 @@ public class Common : MonoBehaviour {
     IEnumerator IEmoveEffectTo(GameObject Obj, Vector3 _endposition, float _speed, System.Collections.IEnumerator nextstep = null){
 		// Unlike the other moves this works in world position; Vector2.Distance ignores z, so the
 		// loop ends once x and y are within 0.1, and the snap then sets z as well.
-		Vector3 endLocalPosition = _endposition;
-		while (Vector2.Distance(Obj.transform.position, endLocalPosition) > 0.1f)
+		while (Vector2.Distance(Obj.transform.position, _endposition) > 0.1f)
 		{
-			Obj.transform.position = Vector3.MoveTowards(Obj.transform.position, endLocalPosition, Time.deltaTime * _speed);
+			Obj.transform.position = Vector3.MoveTowards(Obj.transform.position, _endposition, Time.deltaTime * _speed);
 			yield return null;
 		}
         Obj.transform.position = _endposition;

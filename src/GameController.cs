@@ -529,9 +529,8 @@ public class GameController : MonoBehaviour
 
 	public void Swap2Jewel (Jewel jewel1, Jewel jewel2)
 	{
-		Jewel tj = jewel1;
 		GribManager.manager.Jewels [(int)jewel1.JewelPosition.x, (int)jewel1.JewelPosition.y] = jewel2;
-		GribManager.manager.Jewels [(int)jewel2.JewelPosition.x, (int)jewel2.JewelPosition.y] = tj;
+		GribManager.manager.Jewels [(int)jewel2.JewelPosition.x, (int)jewel2.JewelPosition.y] = jewel1;
 
 
 		Vector2 tv = jewel1.JewelPosition;

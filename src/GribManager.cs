@@ -129,8 +129,7 @@ public class GribManager : MonoBehaviour
         {
             while (loopX >= 0 && loopX < mapSizeX)
             {
-                bool iscell = Cells[loopX + y * 8].isActiveAndEnabled;
-                if (iscell)
+                if (Cells[loopX + y * 8].isActiveAndEnabled)
                 {
                     StartCoroutine(Common.moveFromLocal(JewelsIns(loopX, y,true,x),new Vector3(loopX * Valuables.cellSize, y * Valuables.cellSize), 10f));
                     Cells[loopX + y * 8].SetDropTrend();

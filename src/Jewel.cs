@@ -597,7 +597,7 @@ public class Jewel : MonoBehaviour
     {
         JewelType = type;
         RenderAnimator.runtimeAnimatorController = null;
-        if ((int)JewelPower != 0) setSpritePower(JewelPower);
+        if (JewelPower != JewelPower.NOMAL) setSpritePower(JewelPower);
         else if (birdType > 0) SetBirdSprite();
         else
         {

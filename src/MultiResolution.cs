@@ -25,8 +25,8 @@ public class MultiResolution : MonoBehaviour {
     {
         // baseRatio is the width a 480:854 layout would have at this height; on 1080x2340,
         // 2340*480/854 ≈ 1315, so the x scale is multiplied by 1080/1315 ≈ 0.82.
-        baseRatio = (float)BASE_WIDTH/(float)BASE_HEIGHT * (float)Screen.height;
-        percentScale = (float)Screen.width / baseRatio;
+        baseRatio = BASE_WIDTH/BASE_HEIGHT * Screen.height;
+        percentScale = Screen.width / baseRatio;
         m_tranform.localScale = new Vector3(m_tranform.localScale.x * percentScale, m_tranform.localScale.y, 1);
     }
 }

@@ -13,7 +13,7 @@ public class PLayerInfo : MonoBehaviour
     {
         Info = this;
         BACKGROUND = MapPlayer.Background;
-        MODE = (byte) 1;
+        MODE = 1;
     }
     // Use this for initialization
     void Start ()
@@ -40,8 +40,7 @@ public class Player
 
     public string ToSaveString()
     {
-        string resultData = Locked + "," + Stars + "," + HightScore + "," + Background+",";
-        return resultData;
+        return Locked + "," + Stars + "," + HightScore + "," + Background+",";
     }
 }
 
