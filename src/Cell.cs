@@ -16,7 +16,7 @@ public class Cell : MonoBehaviour {
 
     SpriteRenderer EffectRender;
     public int dropTrend;
-    GameObject tmp;
+    GameObject ice;
     GameObject Effect;
 
 	public void SetCellInfo(int cellcode) {
@@ -38,18 +38,18 @@ public class Cell : MonoBehaviour {
     void AddEffectToCell(int power)
     {
         addEffectRender();
-        tmp.transform.SetParent(this.transform);
-        tmp.transform.localPosition = Res.res.EffectPrefabs[5].transform.localPosition;
+        ice.transform.SetParent(this.transform);
+        ice.transform.localPosition = Res.res.EffectPrefabs[5].transform.localPosition;
         CellPower = power;
         CellEffectType = 1;
 
     }
     void addEffectRender()
     {
-        tmp = Instantiate(Res.res.EffectPrefabs[5]);
-        tmp.transform.SetParent(this.transform);
-        tmp.transform.localPosition = Res.res.EffectPrefabs[5].transform.localPosition;
-        EffectRender = tmp.GetComponent<SpriteRenderer>();
+        ice = Instantiate(Res.res.EffectPrefabs[5]);
+        ice.transform.SetParent(this.transform);
+        ice.transform.localPosition = Res.res.EffectPrefabs[5].transform.localPosition;
+        EffectRender = ice.GetComponent<SpriteRenderer>();
     }
 
     // Effect가 발동되며 사라지는 형태 RemoveCellEffect*

@@ -41,8 +41,8 @@ public class Common : MonoBehaviour {
     }
     public void moveTolocal(BirdFlying Obj, Vector3 _endLocalposition, float _time, System.Collections.IEnumerator nextstep = null)
     {
-        StopCoroutine("IEmoveTolocal1");
-        StartCoroutine(IEmoveTolocal1(Obj, _endLocalposition, _time, nextstep));
+        StopCoroutine("IEmoveTolocal");
+        StartCoroutine(IEmoveTolocal(Obj, _endLocalposition, _time, nextstep));
     }
     /// <summary>
     /// When singlemove is false the finished move never re-enables clicks, even if it was the last
@@ -148,7 +148,7 @@ public class Common : MonoBehaviour {
             StartCoroutine(nextstep);
         }
     }
-    IEnumerator IEmoveTolocal1(BirdFlying Obj, Vector3 _endLocalposition, float _time, System.Collections.IEnumerator nextstep = null)
+    IEnumerator IEmoveTolocal(BirdFlying Obj, Vector3 _endLocalposition, float _time, System.Collections.IEnumerator nextstep = null)
     {
         // Waits one second before reading the start position, so the flight begins from wherever
         // the bird is after that pause.

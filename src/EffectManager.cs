@@ -608,28 +608,28 @@ public class EffectManager : MonoBehaviour
     }
     public void rocketfire(int x, int y)
     {
-        GameObject ice;
+        GameObject fire;
         if (Rocketfire.Count > 0)
         {
-            ice = Rocketfire[0];
+            fire = Rocketfire[0];
             Rocketfire.RemoveAt(0);
         }
         else
         {
-            ice = Instantiate(Res.res.EffectPrefabs[14]);
+            fire = Instantiate(Res.res.EffectPrefabs[14]);
         }
-        ice.transform.SetParent(EffectParent);
-        ice.transform.localPosition = new Vector3(x, y) * Valuables.cellSize;
-        ice.transform.localPosition += Valuables.JewelCrashPos;
-        ice.SetActive(true);
+        fire.transform.SetParent(EffectParent);
+        fire.transform.localPosition = new Vector3(x, y) * Valuables.cellSize;
+        fire.transform.localPosition += Valuables.JewelCrashPos;
+        fire.SetActive(true);
     }
     public void Fire1(int x, int y, int scale)
     {
-        GameObject Ice = Instantiate(Res.res.EffectPrefabs[13]);
-        Ice.transform.SetParent(EffectParent);
-        Ice.transform.localScale = new Vector3(1, scale, 1);
-        Ice.transform.localPosition = new Vector3(x * Valuables.cellSize, y * Valuables.cellSize);
-        Common.common.moveEffectTo(Ice, new Vector3(Ice.transform.position.x - 5 * -scale, Ice.transform.position.y, Ice.transform.position.z), 7f, IEDestroyrocketfire(Ice));
+        GameObject fire = Instantiate(Res.res.EffectPrefabs[13]);
+        fire.transform.SetParent(EffectParent);
+        fire.transform.localScale = new Vector3(1, scale, 1);
+        fire.transform.localPosition = new Vector3(x * Valuables.cellSize, y * Valuables.cellSize);
+        Common.common.moveEffectTo(fire, new Vector3(fire.transform.position.x - 5 * -scale, fire.transform.position.y, fire.transform.position.z), 7f, IEDestroyrocketfire(fire));
     }
     IEnumerator IEDestroyrocketfire(GameObject obj)
     {

@@ -152,7 +152,7 @@ public class GPButtonController : MonoBehaviour
     public void WriteMaptoFile()
     {
         System.IO.StreamWriter file = System.IO.File.CreateText("C:\\Users\\Admin\\Desktop\\staticmap.txt");
-        string satic = string.Empty;
+        string staticMap = string.Empty;
         int j = 0, dir = 1;
         for (int i = 0; i < GribManager.manager.mapSizeY; i++)
         {
@@ -160,7 +160,7 @@ public class GPButtonController : MonoBehaviour
             {
                 if (GribManager.manager.Jewels[j, i] != null)
                 {
-                    satic += GribManager.manager.Jewels[j, i].JewelType.ToString() + ", ";
+                    staticMap += GribManager.manager.Jewels[j, i].JewelType.ToString() + ", ";
                 }
                 j += dir;
             }
@@ -176,7 +176,7 @@ public class GPButtonController : MonoBehaviour
         }
 
 
-        file.Write(satic);
+        file.Write(staticMap);
         file.Close();
     }
 

@@ -23,7 +23,7 @@ public class GribManager : MonoBehaviour
     private bool recreateting;
     private bool firstCreate;
 
-    private int d;
+    private int staticMapIndex;
 
     private void Awake()
     {
@@ -262,8 +262,8 @@ public class GribManager : MonoBehaviour
             int type;
             if (PLayerInfo.MapPlayer.Level < 5 && !firstCreate)
             {
-                type = StaticMap.mStatic[PLayerInfo.MapPlayer.Level - 1][d];
-                d++;
+                type = StaticMap.mStatic[PLayerInfo.MapPlayer.Level - 1][staticMapIndex];
+                staticMapIndex++;
             }
             else
             {

@@ -83,16 +83,16 @@ public class Help : MonoBehaviour {
             GetComponent<SpriteRenderer>().enabled = true;
             Panel.gameObject.SetActive(true);
             transform.GetChild(0).gameObject.SetActive(true);
-            int tmp;
+            int spriteIndex;
             // The first step uses sprites 0 to 3 (level - 1); the second uses level + 2, so levels
             // 2, 3 and 4 map to sprites 4, 5 and 6.
             if(time == 0){
-                tmp = PLayerInfo.MapPlayer.Level -1;
+                spriteIndex = PLayerInfo.MapPlayer.Level -1;
             }
             else{
-                tmp = PLayerInfo.MapPlayer.Level + 2;
+                spriteIndex = PLayerInfo.MapPlayer.Level + 2;
             }
-            Panel.sprite = PanelSprites[tmp];
+            Panel.sprite = PanelSprites[spriteIndex];
             listPos = GetPos(PLayerInfo.MapPlayer.Level);
             EnableHelp(listPos);
             // The last entry becomes jewelAvaiable[0] and the one before it jewelAvaiable[1],

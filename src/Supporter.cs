@@ -34,8 +34,8 @@ public class Supporter : MonoBehaviour {
     /// </summary>
     bool isReset;
     Jewel obj;
-    Jewel obj1;
-    float h;
+    Jewel partner;
+    float markerZ;
     Jewel jewelTmp;
     List<Jewel> jewelList;
     void Awake () {
@@ -96,10 +96,10 @@ public class Supporter : MonoBehaviour {
                 for(int j = 0; j < GribManager.manager.mapSizeY;j++){
                     obj = jewelPosCheck(i, j);
                     if(obj != null){
-                        obj1 = MoveChecker(obj);
-                        if(obj1 != null){
+                        partner = MoveChecker(obj);
+                        if(partner != null){
                             jewelAvaiable[0] = obj;
-                            jewelAvaiable[1] = obj1;
+                            jewelAvaiable[1] = partner;
                             ismoremove = true;
                             if(show)
                                 Show();
@@ -119,15 +119,15 @@ public class Supporter : MonoBehaviour {
         if(Help.help == null){
             // Markers go to z -6.2 while a Help instance exists and to -1 otherwise; DisableSP
             // puts them back to -1.
-            h = -1;
+            markerZ = -1;
         }
         else{
-            h = -6.2f;
+            markerZ = -6.2f;
         }
         ObjRender[0].transform.localPosition = new Vector3(jewelAvaiable[0].transform.localPosition.x,
-            jewelAvaiable[0].transform.localPosition.y, h);
+            jewelAvaiable[0].transform.localPosition.y, markerZ);
         ObjRender[1].transform.localPosition = new Vector3(jewelAvaiable[1].transform.localPosition.x,
-            jewelAvaiable[1].transform.localPosition.y, h);
+            jewelAvaiable[1].transform.localPosition.y, markerZ);
         ObjRender[0].SetActive(true);
         ObjRender[1].SetActive(true);
     }

@@ -37,10 +37,10 @@ public class WinUI : MonoBehaviour {
         }
         // Range(0, 3) on ints returns 0, 1 or 2, which picks one item sprite and adds 1 to that
         // item's PlayerPrefs count.
-        int tm = UnityEngine.Random.Range(0,3);
-        imgItem.sprite = spriteItem[tm];
-        int c = PlayerPrefs.GetInt(Valuables.KEYITEM[tm], 0);
-        PlayerPrefs.SetInt(Valuables.KEYITEM[tm], c + 1);
+        int item = UnityEngine.Random.Range(0,3);
+        imgItem.sprite = spriteItem[item];
+        int count = PlayerPrefs.GetInt(Valuables.KEYITEM[item], 0);
+        PlayerPrefs.SetInt(Valuables.KEYITEM[item], count + 1);
         StartCoroutine(ShowStar(star));
     }
 
@@ -52,18 +52,18 @@ public class WinUI : MonoBehaviour {
             SoundController.Sound.Play(18);
             yield return new WaitForSeconds(0.5f);
         }
-        while(d < 20){
-            d++;
+        while(countStep < 20){
+            countStep++;
             // Score/20 is integer division, so the counter can fall short (1234 climbs only to
             // 1220); the line after the loop then shows the exact score.
-            sc += GameController.action.Score/20;
-            UIText[1].text = sc.ToString();
+            shownScore += GameController.action.Score/20;
+            UIText[1].text = shownScore.ToString();
             yield return new WaitForSeconds(0.1f);
         }
         UIText[1].text = GameController.action.Score.ToString();
     }
-    int d;
-    int sc;
+    int countStep;
+    int shownScore;
     void SetHiScore(){
         if(GameController.action.Score > PLayerInfo.MapPlayer.HightScore){
             PLayerInfo.MapPlayer.HightScore = GameController.action.Score;
