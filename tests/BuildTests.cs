@@ -1,4 +1,4 @@
-// The build issue: the scripts' own code, with the few objects each test needs.
+// The scripts' own code, built, with the few objects each test needs.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The engine issue: the scripts run on the stand-in's frames, coroutines, animation and PlayerPrefs.
+// The engine stand-in: the scripts run on the stand-in's frames, coroutines, animation and PlayerPrefs.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

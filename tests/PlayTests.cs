@@ -1,4 +1,4 @@
-// The play scene, part 1: a level starts and is played, through the start program and the scripts.
+// The play scene: a level starts and is played, through the start program and the scripts.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The start issue: the jobs of the menu scenes, through the start program's commands.
+// The menu scenes, through the start program's commands.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// The play scene, part 2: birds and hearts, ice, virus and tornados, items, win and game over.
+// The play scene's birds and hearts, ice, virus and tornados, items, win and game over.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-public class PlayTests2
+public class BirdsHazardsAndItemsTests
 {
 	[Fact]
 	public void EachMoveBirdsClimbARowAndNewOnesAppearOnTheBottomRow()
