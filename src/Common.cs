@@ -181,7 +181,7 @@ public class Common : MonoBehaviour {
         int index = 0;
         // Speed multiplier per segment: 1.1 when the segment changes x, else 1.0. With speed 5 and
         // a 0.016 second frame, a step is 0.088 instead of 0.08.
-        float hs = 1.0f;
+        float speedFactor = 1.0f;
         Obj.isMove = true;
         // An empty listPosition skips this loop; the jewel stays put but is still bounced and
         // checked.
@@ -190,17 +190,17 @@ public class Common : MonoBehaviour {
             Vector3 endLocalPosition = listPosition[index];
             if (Obj.transform.localPosition.x != endLocalPosition.x)
             {
-                hs = 1.1f;
+                speedFactor = 1.1f;
             }
             else
             {
-                hs = 1.0f;
+                speedFactor = 1.0f;
             }
             // Only the y gap drives the loop, so the jewel advances while it is more than 0.1
             // above the point; a segment that does not go down skips the loop and snaps at once.
             while (Obj.transform.localPosition.y - endLocalPosition.y > 0.1f)
             {
-                Obj.transform.localPosition = Vector3.MoveTowards(Obj.transform.localPosition, endLocalPosition, Time.deltaTime * speed*hs);
+                Obj.transform.localPosition = Vector3.MoveTowards(Obj.transform.localPosition, endLocalPosition, Time.deltaTime * speed*speedFactor);
                 yield return null;
             }
             Obj.transform.localPosition = endLocalPosition;

@@ -241,15 +241,14 @@ public class GribManager : MonoBehaviour
                     Common.common.moveTolocal(Jewels[i, j].gameObject, Jewels[i, j].JewelPosition * Valuables.cellSize, 0.5f);
                     if (Jewels[i, j].JewelType != 9)
                     {
-                        int a = randomjewel(i, j, 1);
-                        Jewels[i, j].SetSprite(a);
+                        Jewels[i, j].SetSprite(randomjewel(i, j, 1));
                     }
                 }
             }
         }
     }
 
-    private Jewel JewelsIns(int x,int y,bool rd,int hs)
+    private Jewel JewelsIns(int x,int y,bool avoidMatch,int direction)
     {
         if(GameController.action.Virus!=null && GameController.action.Virus.JewelPosition == new Vector2(x, y))
         {
@@ -267,9 +266,9 @@ public class GribManager : MonoBehaviour
             }
             else
             {
-                if (rd)
+                if (avoidMatch)
                 {
-                    type = randomjewel(x, y, hs);
+                    type = randomjewel(x, y, direction);
                 }
                 else
                 {
@@ -445,7 +444,7 @@ public class GribManager : MonoBehaviour
 
 
 
-    private int randomjewel(int x, int y, int hs)
+    private int randomjewel(int x, int y, int direction)
     {
         int r = -1;
         int cnt = 0;
@@ -458,7 +457,7 @@ public class GribManager : MonoBehaviour
                 Jewels[x, y - 1].JewelType != r ||
                 Jewels[x, y - 2].JewelType != r)
             {          
-                if(hs > 0)
+                if(direction > 0)
                 {
                     if (x < 2 ||
                     Jewels[x - 1, y] == null ||
