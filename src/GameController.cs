@@ -114,10 +114,10 @@ public class GameController : MonoBehaviour
 	public void StartGame ()
 	{
 		Common.common.moveTolocal (GribManager.manager.Parent [4].gameObject, Vector3.zero, Valuables.PREPAREMOVETIME, PrepareStepOne(PrepareStep));
-		TestThis ();
+		HandleInput ();
 	}
 
-	void TestThis ()
+	void HandleInput ()
 	{
 
 		if (Doing == Valuables.Do.CLICK && gameState == Valuables.GameState.PLAYING) {
