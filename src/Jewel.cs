@@ -58,7 +58,7 @@ public class Jewel : MonoBehaviour
     IEnumerator IEDestroy(Vector2 localposition, int score, bool isusingitem = false, bool removeEnergy = false)
     {
         GribManager.manager.BirdBonus((int)JewelPosition.x, (int)JewelPosition.y, isusingitem);
-        yield return new WaitForSeconds(0.19999999f);
+        yield return new WaitForSeconds(0.2f);
         Common.common.moveTolocal(gameObject, localposition*cellSize, MOVETIME);
         if (birdType == 1) score = GetBirdScore();
         JewelPowerExec();
